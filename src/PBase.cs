@@ -62,7 +62,7 @@ public class PBase : MonoBehaviour {
 
     protected void ShowBanner()
     {
-        Common.ShowBanner(mAdPos);
+        WJUtils.ShowBanner(mAdPos);
     }
 
     protected void HideAds()

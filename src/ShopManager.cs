@@ -1,3 +1,4 @@
+using Common;
 using System;
 using UnityEngine;
 
@@ -9,7 +10,8 @@ public class ShopManager : MonoBehaviour
 
     public static void OnBuyAds()
     {
-
+        GameData.SetNoAds(true);
+        WJUtils.RemoveAds();
     }
 
     public static void RequestPurchase(string configKey, int iapSource, Action onSuccess, Vector3? coinPos = null)
