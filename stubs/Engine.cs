@@ -212,7 +212,14 @@ namespace UnityEngine
     {
         internal bool m_Started;
         private readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
-        private readonly List<KeyValuePair<string, float[]>> m_Invokes = new List<KeyValuePair<string, float[]>>();
+        private readonly List<Invocation> m_Invokes = new List<Invocation>();
+
+        private class Invocation
+        {
+            public string Method;
+            public float Next;
+            public float Rate;
+        }
 
         /// <summary>Runs to the first yield at once, then on in the frames.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -245,22 +252,22 @@ namespace UnityEngine
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
-            m_Invokes.Add(new KeyValuePair<string, float[]>(methodName, new[] { Time.time + time, repeatRate }));
+            m_Invokes.Add(new Invocation { Method = methodName, Next = Time.time + time, Rate = repeatRate });
         }
 
         public void CancelInvoke(string methodName = null)
         {
-            m_Invokes.RemoveAll(i => methodName == null || i.Key == methodName);
+            m_Invokes.RemoveAll(i => methodName == null || i.Method == methodName);
         }
 
         internal void RunInvokes()
         {
-            foreach (KeyValuePair<string, float[]> invoke in m_Invokes.ToArray())
+            foreach (Invocation invoke in m_Invokes.ToArray())
             {
-                if (m_Invokes.Contains(invoke) && Time.time >= invoke.Value[0])
+                if (m_Invokes.Contains(invoke) && Time.time >= invoke.Next)
                 {
-                    invoke.Value[0] += invoke.Value[1];
-                    Message(invoke.Key);
+                    invoke.Next += invoke.Rate;
+                    Message(invoke.Method);
                 }
             }
         }
