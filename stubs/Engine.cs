@@ -68,6 +68,15 @@ namespace UnityEngine
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
 
+        internal void Wake()
+        {
+            if (!m_Awoken)
+            {
+                m_Awoken = true;
+                Message("Awake");
+            }
+        }
+
         /// <summary>Calls a parameterless method by name, the most-derived class's first.</summary>
         internal void Message(string methodName)
         {
@@ -135,8 +144,7 @@ namespace UnityEngine
             m_Components.Add(component);
             if (activeInHierarchy)
             {
-                component.m_Awoken = true;
-                component.Message("Awake");
+                component.Wake();
             }
             return component;
         }
@@ -151,6 +159,7 @@ namespace UnityEngine
             Collect(found);
             return found.ToArray();
         }
+
         internal IEnumerable<T> Components<T>() { return m_Components.OfType<T>().ToArray(); }
 
         internal void Collect<T>(List<T> found)
@@ -169,13 +178,9 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             m_Active = value;
-            List<Component> sleeping = new List<Component>();
-            Collect(sleeping);
-            foreach (Component component in sleeping.Where(c => !c.m_Awoken))
-            {
-                component.m_Awoken = true;
-                component.Message("Awake");
-            }
+            List<Component> components = new List<Component>();
+            Collect(components);
+            components.ForEach(c => c.Wake());
         }
 
         public void SendMessage(string methodName)
