@@ -26,7 +26,7 @@ public static class Program
             LevelDataManager.Instance.Save();
         };
 
-        Scenes.Run(5);
+        Scenes.Run(6);
         Debug.Log("Player at " + PlayerController.Instance.transform.position + ", camera at " + Camera.main.transform.position);
         foreach (GameObject plug in GameObject.FindGameObjectsWithTag("Plug"))
         {

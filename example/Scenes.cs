@@ -87,7 +87,7 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The museum scene: two camera points (x 0 and 30), three chapter roots, the interview root
+    /// The museum scene: two camera points (x 0 and 30), five chapter roots, the interview root
     /// and three items, listed out of their Index order.
     /// </summary>
     public static MuseumSceneManager BuildMuseum()
@@ -99,8 +99,8 @@ public static class Scenes
         GameObject manager = Make("MuseumSceneManager");
         manager.SetActive(false);
         MuseumSceneManager museum = manager.AddComponent<MuseumSceneManager>();
-        museum.ChapterRoot = new GameObject[3];
-        for (int i = 0; i < 3; i++)
+        museum.ChapterRoot = new GameObject[5];
+        for (int i = 0; i < 5; i++)
         {
             Transform chapter = Make("Chapter" + i, null, 15 * i).transform;
             Make("CameraPoint", chapter, 15 * i, 2);

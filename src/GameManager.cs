@@ -272,9 +272,8 @@ public class GameManager : PBase
     {
         if (OnHintStart != null) OnHintStart();
 
-        // The loop stops before the last entry, so with 4 steps only indices 0 to 2 play. Null
-        // entries are skipped.
-        for (int i = 0; i < m_PlugHintStep.Length - 1; i++)
+        // Plays every step in order. Null entries are skipped.
+        for (int i = 0; i < m_PlugHintStep.Length; i++)
         {
             if (m_PlugHintStep[i] != null)
             {

@@ -185,8 +185,8 @@ public class MuseumSceneManager : MonoBehaviour
 
     public void CameraQuitInterview(Action onOver)
     {
-        // Uses the same two-chapters-per-point mapping, but without the clamp.
-        Vector3 pos = CameraPoints[InterViewChapter / 2].position;
+        // Uses the same two-chapters-per-point mapping, clamped to the last point.
+        Vector3 pos = CameraPoints[Mathf.Clamp(InterViewChapter / 2, 0, CameraPoints.Length - 1)].position;
         StartCoroutine(MoveTo(pos, onOver));
         StartCoroutine(LerpSize(9.8f));
         InterviewRoot.SetActive(false);

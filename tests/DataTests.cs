@@ -130,6 +130,15 @@ public class DataTests : GameTest
         Assert.False(MuseumSceneManager.IsInterview);
         Assert.Null(MuseumSceneManager.NextLevelConfig);
         Assert.Equal(string.Empty, MuseumSceneManager.ShowAwardKey);
+
+        // Chapter 4 is past the last camera point, so the quit moves back to that point.
+        MuseumSceneManager.SetMuseumAward(4, null, string.Empty);
+        museum = Scenes.BuildMuseum();
+        over = false;
+        museum.CameraQuitInterview(() => over = true);
+        Scenes.Run(2);
+        Assert.True(over);
+        Assert.Equal(new Vector3(30, 0), Camera.main.transform.position);
     }
 
     [Fact]

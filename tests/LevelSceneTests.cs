@@ -121,15 +121,14 @@ public class LevelSceneTests : GameTest
     }
 
     [Fact]
-    public void KeyH_PlaysEveryHintStepButTheLast()
+    public void KeyH_PlaysEveryHintStep()
     {
         GameManager game = StartLevel();
         bool over = false;
         game.OnHintOver = () => over = true;
         EngineHost.PressKey(KeyCode.H);
-        Scenes.Run(4);
-        Assert.Contains("Hint: Plug2", Log);
-        Assert.DoesNotContain("Hint: Plug3", Log);
+        Scenes.Run(5);
+        Assert.Contains("Hint: Plug3", Log);
         Assert.True(over);
     }
 
