@@ -100,7 +100,7 @@ public static class Scenes
         manager.SetActive(false);
         MuseumSceneManager museum = manager.AddComponent<MuseumSceneManager>();
         museum.ChapterRoot = new GameObject[5];
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < museum.ChapterRoot.Length; i++)
         {
             Transform chapter = Make("Chapter" + i, null, 15 * i).transform;
             Make("CameraPoint", chapter, 15 * i, 2);
