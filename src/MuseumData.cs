@@ -10,7 +10,7 @@ public class MuseumData
 
 public class MuseumDataManager : MonoBehaviour
 {
-    private const string DATE_KEY = "PlayerMuseumData";
+    private const string DATA_KEY = "PlayerMuseumData";
     public static MuseumDataManager Instance { get; private set; }
 
     private MuseumData m_Data;
@@ -23,7 +23,7 @@ public class MuseumDataManager : MonoBehaviour
 
     public void Load()
     {
-        string dataStr = PlayerPrefs.GetString(DATE_KEY, string.Empty);
+        string dataStr = PlayerPrefs.GetString(DATA_KEY, string.Empty);
         if (string.IsNullOrEmpty(dataStr))
         {
             m_Data = new MuseumData();
@@ -38,7 +38,7 @@ public class MuseumDataManager : MonoBehaviour
     {
         string json = JsonUtility.ToJson(m_Data);
 
-        PlayerPrefs.SetString(DATE_KEY, json);
+        PlayerPrefs.SetString(DATA_KEY, json);
         PlayerPrefs.Save();
     }
 

@@ -26,7 +26,7 @@ public class SkinOwn
 
 public class SkinManager : MonoBehaviour
 {
-    private const string DATE_KEY = "PlayerSkinData";
+    private const string DATA_KEY = "PlayerSkinData";
 
     public static SkinManager Instance { get; private set; }
 
@@ -74,7 +74,7 @@ public class SkinManager : MonoBehaviour
 
     public void Load()
     {
-        string dataStr = PlayerPrefs.GetString(DATE_KEY,  string.Empty);
+        string dataStr = PlayerPrefs.GetString(DATA_KEY,  string.Empty);
         if (string.IsNullOrEmpty(dataStr))
         {
             m_SkinOwn = new SkinOwn();
@@ -89,7 +89,7 @@ public class SkinManager : MonoBehaviour
     {
         string json = JsonUtility.ToJson(m_SkinOwn);
 
-        PlayerPrefs.SetString(DATE_KEY, json);
+        PlayerPrefs.SetString(DATA_KEY, json);
         PlayerPrefs.Save();
     }
 
