@@ -79,8 +79,8 @@ public class MuseumSceneManager : MonoBehaviour
                         int index = LevelSetting.Instance.GetLevelChapter(item.m_Config.UnlockLevel).ChapterIndex;
                         // Each camera point covers two chapters. For example, chapter 5 gives
                         // point 2, clamped to the last point.
-                        int poindex = Mathf.Clamp(index / 2, 0, CameraPoints.Length - 1);
-                        Camera.main.transform.position = CameraPoints[poindex].position;
+                        int pointIndex = Mathf.Clamp(index / 2, 0, CameraPoints.Length - 1);
+                        Camera.main.transform.position = CameraPoints[pointIndex].position;
                     }
                     StartCoroutine( WaitShowAward(item) );
                     break;
@@ -150,9 +150,9 @@ public class MuseumSceneManager : MonoBehaviour
     Coroutine Co_MoveTo;
     public void UnlockItemMove(int chapterIndex)
     {
-        int poindex = Mathf.Clamp(chapterIndex / 2, 0, CameraPoints.Length - 1);
+        int pointIndex = Mathf.Clamp(chapterIndex / 2, 0, CameraPoints.Length - 1);
         if(Co_MoveTo != null) StopCoroutine(Co_MoveTo);
-        Co_MoveTo = StartCoroutine( MoveTo(CameraPoints[poindex].position) );
+        Co_MoveTo = StartCoroutine( MoveTo(CameraPoints[pointIndex].position) );
     }
 
     IEnumerator MoveTo(Vector3 pos, Action onMoveOver = null)
