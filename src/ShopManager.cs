@@ -35,12 +35,10 @@ public class ShopManager : MonoBehaviour
                     IapManager.SkuInfo info = IapManager.GetSkuInfo(config.IapId);
                     float price = float.Parse(info.numericPrice);
                     string currencyCode = info.currency;
-                    string itemSku = info.identifier;
-                    string pName = config.key;
                     if (configKey != "VIP")
                     {
                         // Price in hundredths. For example, "4.99" in USD gives "499.USD".
-                        long num = Convert.ToInt32(Convert.ToSingle(info.numericPrice) * 100);
+                        long num = Convert.ToInt32(price * 100);
                         string revenue = num.ToString() + "." + currencyCode;
                         RenveVanHelper.Track("iap", 2, iapSource);
                         RenveVanHelper.Track("pay", iapSource, config.key, revenue);

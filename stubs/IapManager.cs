@@ -15,7 +15,6 @@ public static class IapManager
 
     public class SkuInfo
     {
-        public string identifier;
         public string numericPrice;
         public string currency;
     }
@@ -33,7 +32,7 @@ public static class IapManager
 
     public static SkuInfo GetSkuInfo(string sku)
     {
-        return new SkuInfo { identifier = sku, numericPrice = s_Price, currency = "USD" };
+        return new SkuInfo { numericPrice = s_Price, currency = "USD" };
     }
 
     public static void InAppPurchase(string sku)
