@@ -96,6 +96,7 @@ public class DataTests : GameTest
     public void MuseumAward_InAChapterPastTheLastCameraPoint_ClampsToIt()
     {
         LevelChapter chapter = LevelSetting.Instance.GetLevelChapter(4);
+        int chapterIndex = chapter.ChapterIndex;
         chapter.ChapterIndex = 7;
         try
         {
@@ -105,7 +106,7 @@ public class DataTests : GameTest
         }
         finally
         {
-            chapter.ChapterIndex = 2;
+            chapter.ChapterIndex = chapterIndex;
         }
     }
 
